@@ -1,0 +1,45 @@
+#region Using Statements
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+using FarseerGames.FarseerPhysics;
+using FarseerGames.FarseerPhysics.Dynamics;
+using FarseerGames.FarseerPhysics.Collisions;
+using FarseerGames.FarseerPhysics.Factories;
+#endregion
+
+namespace Badass
+{
+    class MusicTriggerObject : ObjectBase
+    {
+        int trackToPlay;
+        bool triggered;
+
+        public MusicTriggerObject(Vector2 position, Level currentLevel, int trackToPlay) :
+            base(null, position, currentLevel, 10, 300)
+        {
+            objectGeom.CollisionCategories = CollisionCategory.Cat4;
+            objectGeom.OnCollision += new CollisionEventHandler(OnCollision);
+
+            this.trackToPlay = trackToPlay;
+        }
+
+        private bool OnCollision(Geom geom1, Geom geom2, ContactList contactList)
+        {
+            if (geom2.CollisionCategories == CollisionCategory.Cat1)
+            {
+                if (!triggered)
+                    triggered = true;
+            }
+
+            return false;
+        }
+
+    }
+
+
+}

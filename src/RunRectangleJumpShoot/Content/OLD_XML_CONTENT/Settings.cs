@@ -1,0 +1,22 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+
+
+namespace Badass
+{
+    class Settings
+    {
+        //The global controller
+        public static PlayerIndex globalController;
+        public static Difficulty currentDifficulty;
+
+        public Settings()
+        {
+        }
+    }
+}
