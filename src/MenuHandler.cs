@@ -71,7 +71,7 @@ namespace Badass
         {
             if (!FinalRenderHandler.renderSet)
             {
-                Game.GraphicsDevice.SetRenderTarget(0, FinalRenderHandler.Target);
+                Game.GraphicsDevice.SetRenderTarget(FinalRenderHandler.Target);
                 Game.GraphicsDevice.Clear(Color.Black);
             }
             spriteBatch.Begin();

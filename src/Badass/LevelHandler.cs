@@ -42,6 +42,11 @@ namespace Badass
         public static int screenWidth = 1280;
         public static int screenHeight = 720;
 
+        public static int titleSafeWidth = 1152;
+        public static int titleSafeHeight = 648;
+
+        public static int tileSize = 32;
+
         public int lives;
         public int continues;
         bool startedFromLevelOne;
@@ -69,8 +74,8 @@ namespace Badass
             levelCount = 99;
             checkpointLocation = Vector2.Zero;
 
-            gameArea = new RenderTarget2D(game.GraphicsDevice, 480, 240, 1, game.GraphicsDevice.DisplayMode.Format);
-            wholeArea = new RenderTarget2D(game.GraphicsDevice, screenWidth, screenHeight, 1, game.GraphicsDevice.DisplayMode.Format);
+            gameArea = new RenderTarget2D(game.GraphicsDevice, 480, 240, false, game.GraphicsDevice.DisplayMode.Format, DepthFormat.None);
+            wholeArea = new RenderTarget2D(game.GraphicsDevice, screenWidth, screenHeight, false, game.GraphicsDevice.DisplayMode.Format, DepthFormat.None);
         }
 
         public override void Initialize()
@@ -264,10 +269,10 @@ namespace Badass
         {
 
             // render the game to the targets
-            GraphicsDevice.SetRenderTarget(0, gameArea);
+            GraphicsDevice.SetRenderTarget(gameArea);
 
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None, Matrix.CreateTranslation((int)Math.Floor(currentLevel.cameraX), 12, 0));
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend, null, null, null, null, Matrix.CreateTranslation((int)Math.Floor(currentLevel.cameraX), 12, 0));
 
             currentLevel.Draw(spriteBatch);
             spriteBatch.End();
@@ -275,9 +280,9 @@ namespace Badass
 
             /////////////////////////////////////////////////////////////////////////////////////////////
 
-            GraphicsDevice.SetRenderTarget(0, wholeArea);
+            GraphicsDevice.SetRenderTarget(wholeArea);
 
-            gameAreaTexture = gameArea.GetTexture();
+            gameAreaTexture = gameArea;
 
 
             GraphicsDevice.Clear(Color.Black);
@@ -301,11 +306,11 @@ namespace Badass
 
             // draw the target to the screen
 
-            GraphicsDevice.SetRenderTarget(0, FinalRenderHandler.Target);
+            GraphicsDevice.SetRenderTarget(FinalRenderHandler.Target);
 
             GraphicsDevice.Clear(Color.Black);
 
-            wholeAreaTexture = wholeArea.GetTexture();
+            wholeAreaTexture = wholeArea;
 
             spriteBatch.Begin();
             if (((Badass)Game).menuHandler.Enabled && !((Badass)Game).menuHandler.changingDisplay)

@@ -52,8 +52,8 @@ namespace Badass
             public double timePlayed;
             public bool creditsViewed;
 
-            public Badass.Difficulty[] bonusLevelCompletedOn;
-            public Badass.Difficulty[] levelCompletedOn;
+            public Difficulty[] bonusLevelCompletedOn;
+            public Difficulty[] levelCompletedOn;
             public bool[] bonusMapUnlocked;
             public int mapsUnlocked;
             public bool cheatsUnlocked;

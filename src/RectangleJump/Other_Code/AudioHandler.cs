@@ -106,4 +106,15 @@ namespace Badass
             }
         }
     }
+
+    /// <summary>
+    /// Music tracks, played as the cues "track" + number.
+    /// </summary>
+    enum songs
+    {
+        World1_2 = 1,
+        World3_4 = 2,
+        Boss1 = 5,
+        Boss2 = 6
+    }
 }

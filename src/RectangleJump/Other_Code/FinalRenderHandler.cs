@@ -36,7 +36,7 @@ namespace Badass
         public FinalRenderHandler(Game game)
             : base(game)
         {
-            target = new RenderTarget2D(game.GraphicsDevice, LevelHandler.screenWidth, LevelHandler.screenHeight, 1, game.GraphicsDevice.DisplayMode.Format);
+            target = new RenderTarget2D(game.GraphicsDevice, LevelHandler.screenWidth, LevelHandler.screenHeight, false, game.GraphicsDevice.DisplayMode.Format, DepthFormat.None);
         }
 
         public override void Initialize()
@@ -58,10 +58,10 @@ namespace Badass
 
         public override void Draw(GameTime gameTime)
         {
-            this.Game.GraphicsDevice.SetRenderTarget(0, null);
+            this.Game.GraphicsDevice.SetRenderTarget(null);
             this.Game.GraphicsDevice.Clear(Color.Black);
             
-            Texture2D test = target.GetTexture();
+            Texture2D test = target;
 
             spriteBatch.Begin();
 

@@ -23,18 +23,16 @@ namespace Badass
             content = new ContentManager(game.Services);
         }
 
-        protected override void LoadGraphicsContent(bool loadAllContent)
+        protected override void LoadContent()
         {
-            if (loadAllContent)
             {
                 spriteBatch = new SpriteBatch(GraphicsDevice);
                 spriteFont = Game.Content.Load<SpriteFont>("Fonts/NormalFont");
             }
         }
 
-        protected override void UnloadGraphicsContent(bool unloadAllContent)
+        protected override void UnloadContent()
         {
-            if (unloadAllContent)
                 content.Unload();
         }
 

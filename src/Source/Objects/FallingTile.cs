@@ -26,7 +26,7 @@ namespace Badass
             if (active)
             {
                 if (falling)
-                    fallTimer += gameTime.ElapsedRealTime.TotalSeconds;
+                    fallTimer += gameTime.ElapsedGameTime.TotalSeconds;
                 if( fallTimer > 3)
                 {
                     if (!playedSound)

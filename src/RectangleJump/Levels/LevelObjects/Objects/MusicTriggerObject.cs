@@ -33,7 +33,10 @@ namespace Badass
             if (geom2.CollisionCategories == CollisionCategory.Cat1)
             {
                 if (!triggered)
+                {
                     triggered = true;
+                    AudioHandler.playImmediately(trackToPlay);
+                }
             }
 
             return false;
