@@ -27,6 +27,14 @@ namespace Badass
         public LoadScreenHandler(Game game)
             : base(game) { }
 
+        public override void Initialize()
+        {
+            //The menu waits while the game starts on the title screen
+            ((Badass)Game).menuHandler.Enabled = !titleScreen;
+
+            base.Initialize();
+        }
+
         protected override void LoadContent()
         {
             spriteBatch = new SpriteBatch(Game.GraphicsDevice);

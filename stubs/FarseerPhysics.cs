@@ -104,7 +104,12 @@ namespace FarseerGames.FarseerPhysics
                 {
                     body.Position += body.LinearVelocity * dt;
                     if (!float.IsInfinity(body.MomentOfInertia))
-                        body.Rotation = MathHelper.WrapAngle(body.Rotation + body.AngularVelocity * dt - MathHelper.Pi) + MathHelper.Pi;
+                    {
+                        // turns stay within [0, 2 pi), as SpikeTile's half turns count on
+                        body.Rotation = (body.Rotation + body.AngularVelocity * dt) % MathHelper.TwoPi;
+                        if (body.Rotation < 0)
+                            body.Rotation += MathHelper.TwoPi;
+                    }
                 }
 
             for (int iteration = 0; iteration < 4; iteration++)
