@@ -1,0 +1,199 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace Badass.Tests
+{
+    /// <summary>
+    /// The game, started once for all tests as Program.Main starts it, stepped a frame at a time and played
+    /// through two virtual SDL gamepads. Saves go to a folder of the test run's own.
+    /// </summary>
+    public class GameFixture : IDisposable
+    {
+        const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+        static readonly MethodInfo update = typeof(Game).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance);
+        static readonly MethodInfo draw = typeof(Game).GetMethod("Draw", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        public readonly Badass Game;
+        public readonly Pad Pad1, Pad2;
+        public readonly string SaveFolder = Path.Combine(Path.GetTempPath(), "rrjs-tests-" + Guid.NewGuid());
+        GameTime time = new GameTime();
+
+        // What the start-up showed before the first press
+        public bool StartedOnTitle, MenuWaitedOnTitle;
+        public string StartLevelName;
+
+        public GameFixture()
+        {
+            Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", SaveFolder);
+            Game = new Badass();
+            Pad1 = new Pad();
+            Pad2 = new Pad();
+            Game.RunOneFrame();
+            Step(5);
+            StartedOnTitle = LoadScreenHandler.titleScreen;
+            MenuWaitedOnTitle = !Game.menuHandler.Enabled;
+            StartLevelName = (string)Get(Game.levelHandler, "currentLevelName");
+        }
+
+        public void Dispose()
+        {
+            Game.Dispose();
+            if (Directory.Exists(SaveFolder))
+                Directory.Delete(SaveFolder, true);
+        }
+
+        public void Step(int frames = 1)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                Pad.Update();
+                time = new GameTime(time.TotalGameTime + Game.TargetElapsedTime, Game.TargetElapsedTime);
+                update.Invoke(Game, new object[] { time });
+                draw.Invoke(Game, new object[] { time });
+            }
+        }
+
+        /// <summary>Steps until the condition holds; false if it did not within the frames.</summary>
+        public bool StepUntil(Func<bool> condition, int frames)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                if (condition())
+                    return true;
+                Step();
+            }
+            return condition();
+        }
+
+        public void Press(Pad pad, Buttons button)
+        {
+            pad.Set(button, true);
+            Step(2);
+            pad.Set(button, false);
+            Step(2);
+        }
+
+        internal Level Level
+        {
+            get { return (Level)Get(Game.levelHandler, "currentLevel"); }
+        }
+
+        internal PlayerActor Player
+        {
+            get { return Level.player; }
+        }
+
+        internal string PlayerState
+        {
+            get { return Get(Player, "playerState").ToString(); }
+        }
+
+        public static object Get(object o, string field)
+        {
+            return o.GetType().GetField(field, Any).GetValue(o);
+        }
+
+        public static object Get(Type type, string field)
+        {
+            return type.GetField(field, Any).GetValue(null);
+        }
+
+        /// <summary>Leaves the title and the first-play screen with pad one, as a player does on the first start.</summary>
+        public void PassTitle()
+        {
+            if (LoadScreenHandler.titleScreen)
+                Press(Pad1, Buttons.Start);
+            if (SaveHandler.saveData.firstPlay)
+                Press(Pad1, Buttons.A);
+        }
+
+        /// <summary>Starts a level as the menu's difficulty options do, and waits until it is loaded.</summary>
+        internal void Play(int level, Difficulty difficulty)
+        {
+            PassTitle();
+            Settings.currentDifficulty = difficulty;
+            Game.menuHandler.LevelToLoad = level;
+            Game.menuHandler.LoadLevel = true;
+            Game.menuHandler.gameInProgress = true;
+            Game.menuHandler.Visible = false;
+            Assert.True(StepUntil(() => Game.levelHandler.levelCount == level && !(bool)Get(Game.levelHandler, "loadingLevel") &&
+                !Game.levelHandler.setupLoad, 20));
+            Step();
+        }
+
+        /// <summary>Puts the player at a place of the level, with the camera following.</summary>
+        public void Warp(float x, float y)
+        {
+            Player.playerBody.Position = new Vector2(x, y);
+            Player.playerBody.LinearVelocity = Vector2.Zero;
+            Step();
+        }
+    }
+
+    [CollectionDefinition("Game")]
+    public class GameCollection : ICollectionFixture<GameFixture>
+    {
+    }
+
+    /// <summary>
+    /// A virtual game controller that SDL, and so MonoGame's GamePad, sees as connected.
+    /// </summary>
+    public class Pad
+    {
+        const string Sdl = "libSDL2-2.0.so.0";
+
+        [StructLayout(LayoutKind.Sequential)]
+        struct VirtualJoystickDesc
+        {
+            public ushort version, type, naxes, nbuttons, nhats, vendor_id, product_id, padding;
+            public uint button_mask, axis_mask;
+            public IntPtr name, userdata, Update, SetPlayerIndex, Rumble, RumbleTriggers, SetLED, SendEffect;
+        }
+
+        [DllImport(Sdl)] static extern int SDL_JoystickAttachVirtualEx(ref VirtualJoystickDesc desc);
+        [DllImport(Sdl)] static extern IntPtr SDL_JoystickOpen(int index);
+        [DllImport(Sdl)] static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
+        [DllImport(Sdl)] static extern int SDL_JoystickSetVirtualAxis(IntPtr joystick, int axis, short value);
+        [DllImport(Sdl)] static extern void SDL_GameControllerUpdate();
+
+        // SDL's game controller buttons, in SDL's order
+        static readonly Buttons[] buttons = { Buttons.A, Buttons.B, Buttons.X, Buttons.Y, Buttons.Back, Buttons.BigButton, Buttons.Start,
+            Buttons.LeftStick, Buttons.RightStick, Buttons.LeftShoulder, Buttons.RightShoulder,
+            Buttons.DPadUp, Buttons.DPadDown, Buttons.DPadLeft, Buttons.DPadRight };
+        public const int RightX = 2, RightY = 3, LeftTrigger = 4;
+
+        readonly IntPtr joystick;
+
+        public Pad()
+        {
+            VirtualJoystickDesc desc = new VirtualJoystickDesc { version = 1, type = 1, naxes = 6, nbuttons = 15,
+                button_mask = 0x7fff, axis_mask = 0x3f, name = Marshal.StringToHGlobalAnsi("Test Pad") };
+            joystick = SDL_JoystickOpen(SDL_JoystickAttachVirtualEx(ref desc));
+        }
+
+        public void Set(Buttons button, bool down)
+        {
+            if (button == Buttons.LeftTrigger)
+                Axis(LeftTrigger, down ? 1 : 0);
+            else
+                SDL_JoystickSetVirtualButton(joystick, Array.IndexOf(buttons, button), (byte)(down ? 1 : 0));
+        }
+
+        /// <summary>Sets an axis, -1 to 1 (sticks' Y grows downward).</summary>
+        public void Axis(int axis, float value)
+        {
+            SDL_JoystickSetVirtualAxis(joystick, axis, (short)Math.Clamp(value * 32767, -32768, 32767));
+        }
+
+        public static void Update()
+        {
+            SDL_GameControllerUpdate();
+        }
+    }
+}
