@@ -82,8 +82,8 @@ namespace EasyStorage
 
             try
             {
-                root = Directory.CreateDirectory(Path.Combine(
-                    Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "EasyStorage")).FullName;
+                root = Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(
+                    Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "EasyStorage")).FullName;
             }
             catch (Exception)
             {

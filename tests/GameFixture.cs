@@ -23,9 +23,10 @@ namespace Badass.Tests
         public readonly string SaveFolder = Path.Combine(Path.GetTempPath(), "rrjs-tests-" + Guid.NewGuid());
         GameTime time = new GameTime();
 
-        // What the start-up showed before the first press
-        public bool StartedOnTitle, MenuWaitedOnTitle;
+        // What the start-up showed, as a player started the game with the second pad
+        public bool StartedOnTitle, MenuWaitedOnTitle, FirstPlaySetupShown, MenuAfterSetup, DemoRan;
         public string StartLevelName;
+        public PlayerIndex ControllerPicked;
 
         public GameFixture()
         {
@@ -39,6 +40,15 @@ namespace Badass.Tests
             StartedOnTitle = LoadScreenHandler.titleScreen;
             MenuWaitedOnTitle = !Game.menuHandler.Enabled;
             StartLevelName = (string)Get(Game.levelHandler, "currentLevelName");
+
+            Press(Pad2, Buttons.Start);
+            ControllerPicked = Settings.globalController;
+            FirstPlaySetupShown = SaveHandler.saveData.firstPlay && Game.menuHandler.changingDisplay && !Game.levelHandler.Enabled;
+            Press(Pad2, Buttons.A);
+            MenuAfterSetup = !SaveHandler.saveData.firstPlay && Game.menuHandler.Enabled && Game.levelHandler.Enabled;
+            float x = Player.playerBody.Position.X;
+            Step(100);
+            DemoRan = Player.playerBody.Position.X > x + 50;
         }
 
         public void Dispose()
@@ -48,26 +58,27 @@ namespace Badass.Tests
                 Directory.Delete(SaveFolder, true);
         }
 
+        /// <summary>Runs the game for some frames and draws the last.</summary>
         public void Step(int frames = 1)
         {
             for (int i = 0; i < frames; i++)
-            {
-                Pad.Update();
-                time = new GameTime(time.TotalGameTime + Game.TargetElapsedTime, Game.TargetElapsedTime);
-                update.Invoke(Game, new object[] { time });
-                draw.Invoke(Game, new object[] { time });
-            }
+                Update();
+            draw.Invoke(Game, new object[] { time });
         }
 
-        /// <summary>Steps until the condition holds; false if it did not within the frames.</summary>
+        void Update()
+        {
+            Pad.Update();
+            time = new GameTime(time.TotalGameTime + Game.TargetElapsedTime, Game.TargetElapsedTime);
+            update.Invoke(Game, new object[] { time });
+        }
+
+        /// <summary>Runs the game until the condition holds, at most some frames; false if it never did.</summary>
         public bool StepUntil(Func<bool> condition, int frames)
         {
-            for (int i = 0; i < frames; i++)
-            {
-                if (condition())
-                    return true;
-                Step();
-            }
+            for (int i = 0; i < frames && !condition(); i++)
+                Update();
+            Step(0);
             return condition();
         }
 
@@ -77,6 +88,17 @@ namespace Badass.Tests
             Step(2);
             pad.Set(button, false);
             Step(2);
+        }
+
+        /// <summary>A press on the game's controller.</summary>
+        public void Press(Buttons button)
+        {
+            Press(Pad, button);
+        }
+
+        public Pad Pad
+        {
+            get { return Settings.globalController == PlayerIndex.One ? Pad1 : Pad2; }
         }
 
         internal Level Level
@@ -104,19 +126,64 @@ namespace Badass.Tests
             return type.GetField(field, Any).GetValue(null);
         }
 
-        /// <summary>Leaves the title and the first-play screen with pad one, as a player does on the first start.</summary>
-        public void PassTitle()
+        /// <summary>
+        /// Back to the main menu with the demo behind it, as the pause menu's "Proceed to Main Menu" does,
+        /// with the last test's screens dismissed.
+        /// </summary>
+        public void MainMenu()
         {
-            if (LoadScreenHandler.titleScreen)
-                Press(Pad1, Buttons.Start);
-            if (SaveHandler.saveData.firstPlay)
-                Press(Pad1, Buttons.A);
+            LoadScreenHandler.gameOver = LoadScreenHandler.outro = LoadScreenHandler.loading = false;
+            Game.menuHandler.Enabled = Game.menuHandler.Visible = true;
+            object mainMenu = Get(Game.menuHandler, "mainMenu");
+            mainMenu.GetType().GetField("optionSelected").SetValue(mainMenu, 0);
+            mainMenu.GetType().GetField("onLowerMenu").SetValue(mainMenu, false);
+            if (Game.levelHandler.levelCount != 99 || Game.menuHandler.gameInProgress)
+            {
+                Game.menuHandler.gameInProgress = false;
+                Game.menuHandler.LevelToLoad = 99;
+                Game.menuHandler.LoadLevel = true;
+                AudioHandler.playImmediately(0);
+            }
+            Assert.True(StepUntil(() => Game.levelHandler.levelCount == 99 && !Game.levelHandler.setupLoad &&
+                !(bool)Get(Game.levelHandler, "loadingLevel"), 20));
+        }
+
+        /// <summary>The middle of the first pit in the ground, right of the start.</summary>
+        public float FirstPitX()
+        {
+            for (int x = 3; ; x++)
+                if (Level.tileGrid[x, 9] == null && Level.tileGrid[x + 1, 9] == null)
+                    return x * 32 + 16;
+        }
+
+        /// <summary>The first tile of the type (not a subtype), left to right.</summary>
+        internal T FindTile<T>() where T : Tile
+        {
+            foreach (Tile t in Level.tileGrid)
+                if (t != null && t.GetType() == typeof(T))
+                    return (T)t;
+            return null;
+        }
+
+        /// <summary>Walks the player into the boss arena and waits until the boss's intro has ended.</summary>
+        public void StartBossFight()
+        {
+            Warp((Level.tileGrid.GetLength(0) - 14) * 32, 188);
+            Assert.True(StepUntil(() => Player.bossBegun, 1500));
+        }
+
+        /// <summary>Holds a button down for some frames.</summary>
+        public void Hold(Buttons button, int frames)
+        {
+            Pad.Set(button, true);
+            Step(frames);
+            Pad.Set(button, false);
         }
 
         /// <summary>Starts a level as the menu's difficulty options do, and waits until it is loaded.</summary>
         internal void Play(int level, Difficulty difficulty)
         {
-            PassTitle();
+            MainMenu();
             Settings.currentDifficulty = difficulty;
             Game.menuHandler.LevelToLoad = level;
             Game.menuHandler.LoadLevel = true;
@@ -124,7 +191,7 @@ namespace Badass.Tests
             Game.menuHandler.Visible = false;
             Assert.True(StepUntil(() => Game.levelHandler.levelCount == level && !(bool)Get(Game.levelHandler, "loadingLevel") &&
                 !Game.levelHandler.setupLoad, 20));
-            Step();
+            Step(60);
         }
 
         /// <summary>Puts the player at a place of the level, with the camera following.</summary>
@@ -132,7 +199,7 @@ namespace Badass.Tests
         {
             Player.playerBody.Position = new Vector2(x, y);
             Player.playerBody.LinearVelocity = Vector2.Zero;
-            Step();
+            Step(2);
         }
     }
 

@@ -1,0 +1,136 @@
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace Badass.Tests
+{
+    [Collection("Game")]
+    public class LevelTests
+    {
+        readonly GameFixture game;
+
+        public LevelTests(GameFixture game)
+        {
+            this.game = game;
+        }
+
+        [Fact]
+        public void PlayOnEasyLoadsLevelOneBehindALoadingScreenAndReachingItsEndLoadsLevelTwo()
+        {
+            game.MainMenu();
+            game.Press(Buttons.A);
+            game.Press(Buttons.DPadUp);
+            game.Press(Buttons.A);
+            Assert.True(LoadScreenHandler.loading);
+            Assert.True(game.StepUntil(() => !LoadScreenHandler.loading, 200));
+
+            Assert.Equal(1, game.Game.levelHandler.levelCount);
+            Assert.Equal(Difficulty.Easy, Settings.currentDifficulty);
+            Assert.Equal(5, game.Player.health);
+            Assert.Equal(3, game.Game.levelHandler.lives);
+            Assert.Equal(99, game.Game.levelHandler.continues);
+
+            Vector2 end = game.Level.objectList.OfType<EndPointObject>().Single().position;
+            game.Warp(end.X - 40, 150);
+            game.Pad.Set(Buttons.DPadRight, true);
+            Assert.True(game.StepUntil(() => game.Game.levelHandler.levelCount == 2, 200));
+            game.Pad.Set(Buttons.DPadRight, false);
+            game.Step(5);
+            Assert.Equal("map02", GameFixture.Get(game.Game.levelHandler, "currentLevelName"));
+            Assert.True(SaveHandler.saveData.mapsUnlocked >= 2);
+            Assert.Equal(Difficulty.Easy, SaveHandler.saveData.levelCompletedOn[1]);
+        }
+
+        [Fact]
+        public void StartPausesAndReturnGoesOnWhileMainMenuEndsTheGame()
+        {
+            game.Play(1, Difficulty.Normal);
+            game.Press(Buttons.Start);
+            Assert.False(game.Game.levelHandler.Enabled);
+            Assert.True(game.Game.menuHandler.Enabled);
+
+            game.Press(Buttons.A);
+            game.Step(2);
+            Assert.True(game.Game.levelHandler.Enabled);
+            Assert.False(game.Game.menuHandler.Enabled);
+
+            game.Press(Buttons.Start);
+            for (int i = 0; i < 3; i++)
+                game.Press(Buttons.DPadDown);
+            game.Press(Buttons.A);
+            game.Press(Buttons.A);
+            Assert.True(game.StepUntil(() => game.Game.levelHandler.levelCount == 99, 20));
+            Assert.False(game.Game.menuHandler.gameInProgress);
+        }
+
+        [Fact]
+        public void LosingTheLastLifeWithNoContinueShowsGameOverUntilAPressThenTheMenu()
+        {
+            game.Play(1, Difficulty.Hard);
+            Assert.Equal(0, game.Game.levelHandler.continues);
+            for (int life = 3; life >= 0; life--)
+            {
+                Level level = game.Level;
+                game.Warp(game.FirstPitX(), 150);
+                Assert.True(game.StepUntil(() => game.Level != level || LoadScreenHandler.gameOver, 300));
+            }
+            Assert.True(LoadScreenHandler.gameOver);
+            game.Step(5);
+            Assert.False(game.Game.menuHandler.Enabled);
+            Assert.Equal(99, game.Game.levelHandler.levelCount);
+
+            game.Press(Buttons.A);
+            Assert.False(LoadScreenHandler.gameOver);
+            Assert.True(game.Game.menuHandler.Enabled);
+            Assert.False(game.Game.menuHandler.gameInProgress);
+        }
+
+        [Fact]
+        public void CompletingLevelTenShowsTheEndingThenTheMenu()
+        {
+            game.Play(10, Difficulty.Easy);
+            game.Level.levelComplete = true;
+            Assert.True(game.StepUntil(() => LoadScreenHandler.outro, 10));
+            Assert.True(SaveHandler.saveData.gameCompleted);
+            game.Step(20);
+            Assert.True(LoadScreenHandler.outro);
+
+            game.Press(Buttons.Start);
+            Assert.False(LoadScreenHandler.outro);
+            Assert.True(game.Game.menuHandler.Enabled);
+        }
+
+        [Fact]
+        public void LevelSelectOffersOnlyUnlockedLevelsAndHalfwayMedalUnlocksTheFirstBonusLevel()
+        {
+            game.MainMenu();
+            SaveHandler.saveData.mapsUnlocked = 1;
+            SaveHandler.saveData.level5Completed = false;
+            SaveHandler.saveData.bonusMapUnlocked[0] = false;
+
+            // Level Select, Level 2: locked, so A stays on the list
+            game.Press(Buttons.DPadDown);
+            game.Press(Buttons.A);
+            game.Press(Buttons.DPadDown);
+            game.Press(Buttons.A);
+            game.Step(5);
+            Assert.Equal(99, game.Game.levelHandler.levelCount);
+            Assert.False(game.Game.menuHandler.gameInProgress);
+
+            game.Press(Buttons.B);
+            SaveHandler.saveData.level5Completed = true;
+            game.Step(2);
+            Assert.True(SaveHandler.saveData.bonusMapUnlocked[0]);
+
+            // Bonus Levels, Bonus Level 1, Easy
+            game.Press(Buttons.DPadDown);
+            game.Press(Buttons.A);
+            game.Press(Buttons.A);
+            game.Press(Buttons.DPadUp);
+            game.Press(Buttons.A);
+            Assert.True(game.StepUntil(() => game.Game.levelHandler.levelCount == 50 && !LoadScreenHandler.loading, 200));
+            Assert.Equal("map50", GameFixture.Get(game.Game.levelHandler, "currentLevelName"));
+        }
+    }
+}

@@ -1,0 +1,54 @@
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace Badass.Tests
+{
+    [Collection("Game")]
+    public class ObjectTests
+    {
+        readonly GameFixture game;
+
+        public ObjectTests(GameFixture game)
+        {
+            this.game = game;
+        }
+
+        [Fact]
+        public void MovingPlatformsCarryThePlayerAcrossAndUpAndLetItJump()
+        {
+            game.Play(3, Difficulty.Easy);
+            MovingPlatform across = game.FindTile<MovingPlatform>();
+            game.Warp(across.position.X - 64, 188);
+            game.Warp(across.tileBody.Position.X, across.position.Y - 40);
+            game.Step(60);
+            Assert.True(game.Player.onMovingPlatform || game.StepUntil(() => game.Player.onMovingPlatform, 10));
+            float offset = game.Player.playerBody.Position.X - across.tileBody.Position.X;
+            game.Step(100);
+            Assert.NotEqual(across.position.X, across.tileBody.Position.X);
+            Assert.Equal(offset, game.Player.playerBody.Position.X - across.tileBody.Position.X, 0);
+
+            game.Play(5, Difficulty.Easy);
+            MovingPlatform up = game.FindTile<MovingPlatform>();
+            game.Warp(up.position.X - 64, 188);
+            game.Warp(up.tileBody.Position.X, up.tileBody.Position.Y - 40);
+            game.Step(150);
+            Assert.Equal(up.tileBody.Position.Y - 12 - 16, game.Player.playerBody.Position.Y, 0);
+            float y = game.Player.playerBody.Position.Y;
+            game.Press(Buttons.A);
+            game.Step(20);
+            Assert.True(game.Player.playerBody.Position.Y < y - 20);
+        }
+
+        [Fact]
+        public void AMusicTriggerPlaysItsTrackWhenThePlayerReachesIt()
+        {
+            game.Play(9, Difficulty.Easy);
+            Assert.Equal("track0", ((Cue)GameFixture.Get(typeof(AudioHandler), "music")).Name);
+            game.Hold(Buttons.DPadRight, 60);
+            Assert.Equal("track10", ((Cue)GameFixture.Get(typeof(AudioHandler), "music")).Name);
+        }
+    }
+}
