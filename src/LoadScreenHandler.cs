@@ -73,12 +73,10 @@ namespace Badass
                 if ((gamePadState.IsButtonDown(Buttons.A) && !oldGamePadState.IsButtonDown(Buttons.A)) ||
                     (gamePadState.IsButtonDown(Buttons.Start) && !oldGamePadState.IsButtonDown(Buttons.Start)))
                 {
-                    if (gameOver)
-                        gameOver = false;
-                    else
-                        outro = false;
+                    gameOver = false;
+                    outro = false;
                     MenuHandler.oldGamePadState = gamePadState;
-                    menuHandler.Enabled = !gameOver && !outro;
+                    menuHandler.Enabled = true;
                 }
             }
             else if (loading)

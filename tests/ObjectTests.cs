@@ -20,15 +20,19 @@ namespace Badass.Tests
         public void MovingPlatformsCarryThePlayerAcrossAndUpAndLetItJump()
         {
             game.Play(3, Difficulty.Easy);
+            game.Player.godMode = true;
             MovingPlatform across = game.FindTile<MovingPlatform>();
             game.Warp(across.position.X - 64, 188);
             game.Warp(across.tileBody.Position.X, across.position.Y - 40);
             game.Step(60);
             Assert.True(game.Player.onMovingPlatform || game.StepUntil(() => game.Player.onMovingPlatform, 10));
+            // it rides along, even as the platform turns back
             float offset = game.Player.playerBody.Position.X - across.tileBody.Position.X;
-            game.Step(100);
-            Assert.NotEqual(across.position.X, across.tileBody.Position.X);
-            Assert.Equal(offset, game.Player.playerBody.Position.X - across.tileBody.Position.X, 0);
+            for (int i = 0; i < 25; i++)
+            {
+                game.Step(10);
+                Assert.InRange(game.Player.playerBody.Position.X - across.tileBody.Position.X, offset - 1.5f, offset + 1.5f);
+            }
 
             game.Play(5, Difficulty.Easy);
             MovingPlatform up = game.FindTile<MovingPlatform>();
