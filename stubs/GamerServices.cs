@@ -8,7 +8,7 @@ namespace Microsoft.Xna.Framework.GamerServices
 {
     public static class Guide
     {
-        public static bool SimulateTrialMode = true;
+        public static bool SimulateTrialMode { get; set; } = true;
 
         public static bool IsTrialMode
         {
