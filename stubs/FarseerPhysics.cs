@@ -75,7 +75,7 @@ namespace FarseerGames.FarseerPhysics
                     if (!Geom.Collide(a, b, out normal, out depth))
                         continue;
                     ContactList contactList = new ContactList();
-                    contactList.Add(new Contact(normal, -depth));
+                    contactList.Add(new Contact(-depth));
                     bool acceptedByA = a.OnCollision == null || a.OnCollision(a, b, contactList);
                     bool acceptedByB = b.OnCollision == null || b.OnCollision(b, a, contactList);
                     if (acceptedByA && acceptedByB)
@@ -221,12 +221,10 @@ namespace FarseerGames.FarseerPhysics.Collisions
 
     public class Contact
     {
-        internal Vector2 Normal;
         public float Separation;
 
-        internal Contact(Vector2 normal, float separation)
+        internal Contact(float separation)
         {
-            Normal = normal;
             Separation = separation;
         }
     }
