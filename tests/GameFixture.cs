@@ -58,7 +58,7 @@ namespace Badass.Tests
                 Directory.Delete(SaveFolder, true);
         }
 
-        /// <summary>Runs the game for some frames and draws the last.</summary>
+        /// <summary>Runs the game for some frames and draws the last, as its loop does.</summary>
         public void Step(int frames = 1)
         {
             for (int i = 0; i < frames; i++)
@@ -70,6 +70,7 @@ namespace Badass.Tests
         {
             Pad.Update();
             time = new GameTime(time.TotalGameTime + Game.TargetElapsedTime, Game.TargetElapsedTime);
+            FrameworkDispatcher.Update();
             update.Invoke(Game, new object[] { time });
         }
 
@@ -233,7 +234,7 @@ namespace Badass.Tests
         static readonly Buttons[] buttons = { Buttons.A, Buttons.B, Buttons.X, Buttons.Y, Buttons.Back, Buttons.BigButton, Buttons.Start,
             Buttons.LeftStick, Buttons.RightStick, Buttons.LeftShoulder, Buttons.RightShoulder,
             Buttons.DPadUp, Buttons.DPadDown, Buttons.DPadLeft, Buttons.DPadRight };
-        public const int RightX = 2, RightY = 3, LeftTrigger = 4;
+        public const int LeftX = 0, LeftY = 1, RightX = 2, RightY = 3, LeftTrigger = 4, RightTrigger = 5;
 
         readonly IntPtr joystick;
 
@@ -246,8 +247,8 @@ namespace Badass.Tests
 
         public void Set(Buttons button, bool down)
         {
-            if (button == Buttons.LeftTrigger)
-                Axis(LeftTrigger, down ? 1 : 0);
+            if (button == Buttons.LeftTrigger || button == Buttons.RightTrigger)
+                Axis(button == Buttons.LeftTrigger ? LeftTrigger : RightTrigger, down ? 1 : 0);
             else
                 SDL_JoystickSetVirtualButton(joystick, Array.IndexOf(buttons, button), (byte)(down ? 1 : 0));
         }

@@ -65,16 +65,21 @@ namespace Badass.Tests
         }
 
         [Fact]
-        public void LosingTheLastLifeWithNoContinueShowsGameOverUntilAPressThenTheMenu()
+        public void LosingEveryLifeSpendsAContinueOnNormalAndWithNoneLeftOnHardShowsGameOverUntilAPressThenTheMenu()
         {
+            game.Play(1, Difficulty.Normal);
+            Assert.Equal(3, game.Player.health);
+            Assert.Equal(5, game.Game.levelHandler.continues);
+            LoseLives(4);
+            Assert.False(LoadScreenHandler.gameOver);
+            Assert.Equal(1, game.Game.levelHandler.levelCount);
+            Assert.Equal(3, game.Game.levelHandler.lives);
+            Assert.Equal(4, game.Game.levelHandler.continues);
+
             game.Play(1, Difficulty.Hard);
+            Assert.Equal(1, game.Player.health);
             Assert.Equal(0, game.Game.levelHandler.continues);
-            for (int life = 3; life >= 0; life--)
-            {
-                Level level = game.Level;
-                game.Warp(game.FirstPitX(), 150);
-                Assert.True(game.StepUntil(() => game.Level != level || LoadScreenHandler.gameOver, 300));
-            }
+            LoseLives(4);
             Assert.True(LoadScreenHandler.gameOver);
             game.Step(5);
             Assert.False(game.Game.menuHandler.Enabled);
@@ -84,6 +89,17 @@ namespace Badass.Tests
             Assert.False(LoadScreenHandler.gameOver);
             Assert.True(game.Game.menuHandler.Enabled);
             Assert.False(game.Game.menuHandler.gameInProgress);
+        }
+
+        // Drops the player into the first pit, once a life.
+        void LoseLives(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                Level level = game.Level;
+                game.Warp(game.FirstPitX(), 150);
+                Assert.True(game.StepUntil(() => game.Level != level || LoadScreenHandler.gameOver, 300));
+            }
         }
 
         [Fact]
@@ -131,6 +147,12 @@ namespace Badass.Tests
             game.Press(Buttons.A);
             Assert.True(game.StepUntil(() => game.Game.levelHandler.levelCount == 50 && !LoadScreenHandler.loading, 200));
             Assert.Equal("map50", GameFixture.Get(game.Game.levelHandler, "currentLevelName"));
+
+            // a bonus level ends back on the menu, with its difficulty recorded
+            game.Level.levelComplete = true;
+            Assert.True(game.StepUntil(() => game.Game.levelHandler.levelCount == 99, 20));
+            Assert.Equal(Difficulty.Easy, SaveHandler.saveData.bonusLevelCompletedOn[0]);
+            Assert.True(game.Game.menuHandler.Enabled);
         }
     }
 }
