@@ -19,6 +19,7 @@ namespace Badass.Tests
         public void PlayOnEasyLoadsLevelOneBehindALoadingScreenAndReachingItsEndLoadsLevelTwo()
         {
             game.MainMenu();
+            SaveHandler.saveData.levelCompletedOn[1] = Difficulty.Incomplete;
             game.Press(Buttons.A);
             game.Press(Buttons.DPadUp);
             game.Press(Buttons.A);
@@ -103,12 +104,22 @@ namespace Badass.Tests
         }
 
         [Fact]
-        public void CompletingLevelTenShowsTheEndingThenTheMenu()
+        public void CompletingEveryLevelFromLevelOneOnNormalShowsTheEndingThenTheMenuAndEarnsTheNoGameOverMedalsUpToNormal()
         {
-            game.Play(10, Difficulty.Easy);
+            game.Play(1, Difficulty.Normal);
+            for (int level = 2; level <= 10; level++)
+            {
+                game.Level.levelComplete = true;
+                Assert.True(game.StepUntil(() => game.Game.levelHandler.levelCount == level &&
+                    !(bool)GameFixture.Get(game.Game.levelHandler, "loadingLevel"), 20));
+            }
             game.Level.levelComplete = true;
             Assert.True(game.StepUntil(() => LoadScreenHandler.outro, 10));
             Assert.True(SaveHandler.saveData.gameCompleted);
+            Assert.True(SaveHandler.saveData.easyNoSelect && SaveHandler.saveData.normalNoSelect);
+            Assert.False(SaveHandler.saveData.hardNoSelect);
+            Assert.True(game.Game.medalHandler.medalList[3].Unlocked);
+            Assert.True(SaveHandler.saveData.bonusMapUnlocked[2]);
             game.Step(20);
             Assert.True(LoadScreenHandler.outro);
 
