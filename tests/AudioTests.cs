@@ -47,13 +47,8 @@ namespace Badass.Tests
         public void TheMusicAndSoundEffectsOptionsSilenceTheMusicAndTheEffects()
         {
             game.MainMenu();
-            for (int i = 0; i < 4; i++)
-                game.Press(Buttons.DPadDown);
-            game.Press(Buttons.A);
-            game.Press(Buttons.DPadDown);
-            game.Press(Buttons.DPadDown);
             Assert.True(Music.IsPlaying);
-            game.Press(Buttons.A);
+            game.Options(2);
             Assert.False(SaveHandler.saveData.isMusicOn);
             Assert.True(Music.IsPaused);
             game.Press(Buttons.A);

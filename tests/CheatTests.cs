@@ -75,13 +75,7 @@ namespace Badass.Tests
         // Options, Toggle Cheats
         void ToggleCheats()
         {
-            game.MainMenu();
-            for (int i = 0; i < 4; i++)
-                game.Press(Buttons.DPadDown);
-            game.Press(Buttons.A);
-            for (int i = 0; i < 4; i++)
-                game.Press(Buttons.DPadDown);
-            game.Press(Buttons.A);
+            game.Options(4);
             game.Press(Buttons.B);
         }
     }

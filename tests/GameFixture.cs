@@ -149,6 +149,18 @@ namespace Badass.Tests
                 !(bool)Get(Game.levelHandler, "loadingLevel"), 20));
         }
 
+        /// <summary>From the main menu, opens Options and picks its option of that number.</summary>
+        public void Options(int option)
+        {
+            MainMenu();
+            for (int i = 0; i < 4; i++)
+                Press(Buttons.DPadDown);
+            Press(Buttons.A);
+            for (int i = 0; i < option; i++)
+                Press(Buttons.DPadDown);
+            Press(Buttons.A);
+        }
+
         /// <summary>The middle of the first pit in the ground, right of the start.</summary>
         public float FirstPitX()
         {

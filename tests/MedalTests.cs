@@ -22,12 +22,7 @@ namespace Badass.Tests
             Assert.False(credits.Unlocked);
 
             // Options, Credits, Back
-            for (int i = 0; i < 4; i++)
-                game.Press(Buttons.DPadDown);
-            game.Press(Buttons.A);
-            for (int i = 0; i < 5; i++)
-                game.Press(Buttons.DPadDown);
-            game.Press(Buttons.A);
+            game.Options(5);
             Assert.False(credits.Unlocked);
             game.Press(Buttons.B);
             Assert.True(credits.Unlocked);

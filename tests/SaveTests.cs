@@ -66,16 +66,13 @@ namespace Badass.Tests
         [Fact]
         public void TheJumpButtonOptionGoesFromAToTheLeftShoulderToTheLeftTriggerAndBackAndThePlayerJumpsWithIt()
         {
-            game.MainMenu();
-            for (int i = 0; i < 4; i++)
-                game.Press(Buttons.DPadDown);
-            game.Press(Buttons.A);
-            game.Press(Buttons.DPadDown);
-            foreach (Buttons next in new[] { Buttons.LeftShoulder, Buttons.LeftTrigger, Buttons.A, Buttons.LeftShoulder })
+            game.Options(1);
+            foreach (Buttons next in new[] { Buttons.LeftShoulder, Buttons.LeftTrigger, Buttons.A })
             {
-                game.Press(Buttons.A);
                 Assert.Equal(next, SaveHandler.saveData.jumpButton);
+                game.Press(Buttons.A);
             }
+            Assert.Equal(Buttons.LeftShoulder, SaveHandler.saveData.jumpButton);
             game.Press(Buttons.B);
 
             game.Play(1, Difficulty.Easy);

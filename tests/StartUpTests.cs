@@ -52,10 +52,7 @@ namespace Badass.Tests
             Assert.True(game.Game.levelHandler.Enabled);
 
             // Options, Resize Screen: B leaves it as it was
-            for (int i = 0; i < 4; i++)
-                game.Press(Buttons.DPadDown);
-            game.Press(Buttons.A);
-            game.Press(Buttons.A);
+            game.Options(0);
             Assert.True(game.Game.menuHandler.changingDisplay);
             game.Press(Buttons.DPadUp);
             Tilt(-1);
