@@ -17,7 +17,6 @@ namespace Badass.Tests
         [Fact]
         public void ViewingTheCreditsUnlocksTheirMedalWithAPopUpAndTheMedalsMenuTurnsItsThreePages()
         {
-            game.MainMenu();
             MedalHandler.Medal credits = game.Game.medalHandler.medalList[11];
             Assert.False(credits.Unlocked);
 
