@@ -1,4 +1,5 @@
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -102,6 +103,27 @@ namespace Badass.Tests
             Assert.False(LoadScreenHandler.titleScreen);
             Assert.Equal(PlayerIndex.One, Settings.globalController);
             Assert.True(game.Game.menuHandler.Enabled);
+        }
+
+        [Fact]
+        public void TheMainMenuShowsTheDemoAndThePauseMenuThePausedLevelThroughTheWindowOfItsBackground()
+        {
+            game.MainMenu();
+            Assert.NotEqual(Pixel(100, 400), Pixel(1000, 400));
+
+            game.Play(1, Difficulty.Easy);
+            Assert.True(game.StepUntil(() => !LoadScreenHandler.loading, 60));
+            game.Press(Buttons.Start);
+            Assert.True(game.Game.menuHandler.Enabled);
+            Assert.NotEqual(Pixel(100, 400), Pixel(1000, 400));
+        }
+
+        // A pixel of the last frame drawn, before the screen setup moves and sizes it
+        static Color Pixel(int x, int y)
+        {
+            Color[] pixel = new Color[1];
+            ((RenderTarget2D)GameFixture.Get(typeof(FinalRenderHandler), "target")).GetData(0, new Rectangle(x, y, 1, 1), pixel, 0, 1);
+            return pixel[0];
         }
 
         [Fact]
