@@ -129,7 +129,7 @@ namespace Badass.Tests
         }
 
         [Fact]
-        public void LevelSelectOffersOnlyUnlockedLevelsAndHalfwayMedalUnlocksTheFirstBonusLevel()
+        public void LevelSelectOffersOnlyUnlockedLevelsAndHalfwayMedalUnlocksTheFirstBonusLevelAndBonusLevelsOnHardTheLast()
         {
             game.MainMenu();
             SaveHandler.saveData.mapsUnlocked = 1;
@@ -164,6 +164,13 @@ namespace Badass.Tests
             Assert.True(game.StepUntil(() => game.Game.levelHandler.levelCount == 99, 20));
             Assert.Equal(Difficulty.Easy, SaveHandler.saveData.bonusLevelCompletedOn[0]);
             Assert.True(game.Game.menuHandler.Enabled);
+
+            // bonus levels 1-5 on hard earn "Death Has Come", which unlocks bonus level 6
+            for (int i = 0; i < 5; i++)
+                SaveHandler.saveData.bonusLevelCompletedOn[i] = Difficulty.Hard;
+            game.Step(2);
+            Assert.True(game.Game.medalHandler.medalList[8].Unlocked);
+            Assert.True(SaveHandler.saveData.bonusMapUnlocked[5]);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -44,6 +45,19 @@ namespace Badass.Tests
             game.Press(Buttons.A);
             game.Step(20);
             Assert.True(game.Player.playerBody.Position.Y < y - 20);
+        }
+
+        [Fact]
+        public void ARockPlatformRidesRightOnceSteppedOnAndStopsAtAWall()
+        {
+            game.Play(1, Difficulty.Easy);
+            game.Player.godMode = true;
+            int step = Enumerable.Range(3, 60).First(x => game.Level.tileGrid[x, 8] != null);
+            RockPlatform rock = new RockPlatform(new Texture2D(game.Game.GraphicsDevice, 20, 20), new Vector2(step * 32 - 150, 194), game.Level);
+            game.Level.objectList.Add(rock);
+            game.Warp(step * 32 - 150, 140);
+            Assert.True(game.StepUntil(() => rock.done, 300));
+            Assert.InRange(rock.objectBody.Position.X, step * 32 - 50, step * 32 - 16);
         }
 
         [Fact]

@@ -52,6 +52,9 @@ namespace Badass.Tests
             game.Step(120);
             Assert.True(game.Player.playerBody.Position.X > step * 32 - 16);
             Assert.Equal(8 * 24 - 12 - 16, game.Player.playerBody.Position.Y, 0);
+
+            // a hit box crossing another, with no corner inside it, still meets it
+            Assert.True(new FloatRectangle(0, 8, 32, 16).Intersects(new FloatRectangle(8, 0, 16, 32)));
         }
 
         [Fact]

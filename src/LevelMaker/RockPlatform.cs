@@ -92,7 +92,8 @@ namespace Badass
         {
             if(!done)
             if (geom2.CollisionCategories == CollisionCategory.Cat1 ||
-                    geom2.CollisionCategories == CollisionCategory.Cat2)
+                    geom2.CollisionCategories == CollisionCategory.Cat2 ||
+                    geom2.CollisionCategories == CollisionCategory.Cat4)
             {
                 //if the platform hits another solid object
                 if (geom2.CollisionCategories == CollisionCategory.Cat4)

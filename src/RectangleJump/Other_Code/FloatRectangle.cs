@@ -77,7 +77,6 @@ namespace Badass
                 return true;
             else
             {
-                right = 0; top = 0;
                 if (Right >= value.Left && Right <= value.Right)
                     right++;
                 if (Left >= value.Left && Left <= value.Right)

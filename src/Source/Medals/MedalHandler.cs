@@ -214,7 +214,7 @@ namespace Badass.Medal
 
             public override bool Condition()
             {
-                if (SaveHandler.saveData.bonusLevelCompletedOn[0] == Difficulty.Easy && SaveHandler.saveData.bonusLevelCompletedOn[1] == Difficulty.Easy && SaveHandler.saveData.bonusLevelCompletedOn[2] == Difficulty.Easy && SaveHandler.saveData.bonusLevelCompletedOn[3] == Difficulty.Easy && SaveHandler.saveData.bonusLevelCompletedOn[4] == Difficulty.Hard)
+                if (SaveHandler.saveData.bonusLevelCompletedOn[0] == Difficulty.Hard && SaveHandler.saveData.bonusLevelCompletedOn[1] == Difficulty.Hard && SaveHandler.saveData.bonusLevelCompletedOn[2] == Difficulty.Hard && SaveHandler.saveData.bonusLevelCompletedOn[3] == Difficulty.Hard && SaveHandler.saveData.bonusLevelCompletedOn[4] == Difficulty.Hard)
                 {
                     SaveHandler.saveData.bonusMapUnlocked[5] = true;
                     return true;
