@@ -625,9 +625,5 @@ namespace FarseerGames.FarseerPhysics.Factories
 }
 
 // Namespaces of Farseer that the game's using lines name but whose members it does not call.
-namespace FarseerGames.FarseerPhysics.Collisions.Shapes { }
 namespace FarseerGames.FarseerPhysics.Dynamics.Springs { }
-namespace FarseerGames.FarseerPhysics.Dynamics.Constraints { }
-namespace FarseerGames.FarseerPhysics.Dynamics.Physics2DDotNet { }
-namespace FarseerGames.FarseerPhysics.Dynamics.Physics2DDotNet.Math { }
 namespace FarseerGames.FarseerPhysics.Mathematics { }
