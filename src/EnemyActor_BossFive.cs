@@ -359,9 +359,9 @@ namespace Badass
         //Move towards center
         void moveToCenter()
         {
-            Vector2 playerLocation = new Vector2((Math.Abs(currentLevel.cameraX) + 240), 120);
+            Vector2 centerLocation = new Vector2((Math.Abs(currentLevel.cameraX) + 240), 120);
             Vector2 enemyLocation = enemyBody.Position;
-            Vector2 subtracted = new Vector2(enemyLocation.X - playerLocation.X, enemyLocation.Y - playerLocation.Y);
+            Vector2 subtracted = new Vector2(enemyLocation.X - centerLocation.X, enemyLocation.Y - centerLocation.Y);
             subtracted.Normalize();
             enemyBody.Position += -subtracted;
             guard1.objectBody.Position += -subtracted;

@@ -524,7 +524,7 @@ namespace Badass
             Hashtable tempHashtable = new Hashtable();
             //Strings to parse with
             string tempString;
-            string[] tempHttpString;
+            string[] fileSplit;
             string[] tempLines;
 
             //Read the structure data for levels
@@ -533,8 +533,8 @@ namespace Badass
             tr.Close();
 
             //Split it at begining of first map
-            tempHttpString = Regex.Split(filedata, "const");
-            tempString = tempHttpString[0];
+            fileSplit = Regex.Split(filedata, "const");
+            tempString = fileSplit[0];
 
             //if structure.TXT's structure is ever changed,
             //this all has to be changed

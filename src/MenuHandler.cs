@@ -103,15 +103,15 @@ namespace Badass
             mainMenu.AddText("Right Stick - Shoot", new Vector2(920, 75));
             mainMenu.AddText("<-- How to Play", new Vector2(1120, 50));
             #region Level Setup
-            Menu LevelPlayMenu0 = new Menu(this, 1);
-            mainMenu.AddOption(new LoadDifficultyMenuOption("Play", mainMenu, "Start from the beginning.", LevelPlayMenu0, 1));
+            Menu difficultyMenu = new Menu(this, 1);
+            mainMenu.AddOption(new LoadDifficultyMenuOption("Play", mainMenu, "Start from the beginning.", difficultyMenu, 1));
 
             Menu levelSelectMenu = new Menu(this);
             mainMenu.AddOption(new LoadMenuOption("Level Select", mainMenu, "Select a level.", levelSelectMenu));
 
             for (int i = 0; i <= 9; i++)
             {
-                levelSelectMenu.AddOption(new LoadDifficultyMenuOption("Level " + (i + 1), levelSelectMenu, "NULL", LevelPlayMenu0, (i + 1)));
+                levelSelectMenu.AddOption(new LoadDifficultyMenuOption("Level " + (i + 1), levelSelectMenu, "NULL", difficultyMenu, (i + 1)));
             }
 
             levelSelectMenu.AddOption(new BackOption(levelSelectMenu));
@@ -122,7 +122,7 @@ namespace Badass
 
             for (int i = 0; i < 6; i++)
             {
-                bonusMapMenu.AddOption(new BonusMapLoadOption("Bonus Level " + (i + 1), bonusMapMenu, i + 50, LevelPlayMenu0));
+                bonusMapMenu.AddOption(new BonusMapLoadOption("Bonus Level " + (i + 1), bonusMapMenu, i + 50, difficultyMenu));
             }
 
             bonusMapMenu.AddOption(new BackOption(bonusMapMenu));
@@ -152,15 +152,15 @@ namespace Badass
             #endregion
             #region Pause Setup
 
-            Menu menuPan = new Menu(this, 0, "Are you sure?");
-            menuPan.AddOption(new ReturnToMainMenuOption(menuPan));
-            menuPan.AddOption(new BackOption(menuPan));
+            Menu confirmMenu = new Menu(this, 0, "Are you sure?");
+            confirmMenu.AddOption(new ReturnToMainMenuOption(confirmMenu));
+            confirmMenu.AddOption(new BackOption(confirmMenu));
 
             pauseMenu = new Menu(this);
             pauseMenu.AddOption(new ReturnToGameOption(pauseMenu));
             pauseMenu.AddOption(new LoadMenuOption("Medals", pauseMenu, "Statistics and unlockable medals!", medalMenu));
             pauseMenu.AddOption(new LoadMenuOption("Options", pauseMenu, "Configure options.", optionsMenu));
-            pauseMenu.AddOption(new LoadMenuOption("Main Menu", pauseMenu, "Return to the main menu.", menuPan));
+            pauseMenu.AddOption(new LoadMenuOption("Main Menu", pauseMenu, "Return to the main menu.", confirmMenu));
             #endregion
 
             mainMenu.AddOption(new ReturnToDashboardOption(mainMenu));

@@ -350,7 +350,7 @@ namespace Badass
             playerBody.IsStatic = false;
             playerBody.Position = new Vector2(playerBody.Position.X + 1, playerBody.Position.Y);
             playerBody.Mass = 50000000;
-            if(playerBody.Position.X >= currentLevel.tileGrid.GetLength(0) * playerHeight - 256)
+            if(playerBody.Position.X >= currentLevel.tileGrid.GetLength(0) * Tile.width - 256)
             {
                 playerBody.Mass = 20f;
                 playerBody.LinearVelocity = Vector2.Zero;
@@ -614,13 +614,13 @@ namespace Badass
             positionOnCamera += moveDistance;
 
             if(positionOnCamera.X > 192 && 
-                Math.Abs(currentLevel.cameraX) + 480 < currentLevel.tileGrid.GetLength(0) * playerHeight - playerHeight)
+                Math.Abs(currentLevel.cameraX) + 480 < currentLevel.tileGrid.GetLength(0) * Tile.width - Tile.width)
             {
                 currentLevel.cameraX -= moveDistance.X;
                 positionOnCamera.X -= moveDistance.X;
             }
 
-            if (playerBody.Position.X >= currentLevel.tileGrid.GetLength(0) * playerHeight - 32 * 15 && currentLevel.isBossMap && !bossBegun)
+            if (playerBody.Position.X >= currentLevel.tileGrid.GetLength(0) * Tile.width - 32 * 15 && currentLevel.isBossMap && !bossBegun)
                 loseControl = true;
 
             //Correct the players position so they don't leave the screen
