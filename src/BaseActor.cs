@@ -219,13 +219,13 @@ namespace Badass {
         public virtual void Draw(SpriteBatch spriteBatch) {
             if(enemyStarted) {
                 if(invincible)
-                    spriteBatch.Draw(enemyTexture, enemyBody.Position, null, Color.Yellow, enemyBody.Rotation, new Vector2((float) (enemyTexture.Width / 2), (float) (enemyTexture.Height / 2)), scale,
+                    spriteBatch.Draw(enemyTexture, enemyBody.Position, null, Color.Yellow, enemyBody.Rotation, new Vector2(enemyTexture.Width / 2, enemyTexture.Height / 2), scale,
                             SpriteEffects.None, .9f);
                 else if(!hitFlash || enemyDying)
-                    spriteBatch.Draw(enemyTexture, enemyBody.Position, null, enemyColor, enemyBody.Rotation, new Vector2((float) (enemyTexture.Width / 2), (float) (enemyTexture.Height / 2)), scale,
+                    spriteBatch.Draw(enemyTexture, enemyBody.Position, null, enemyColor, enemyBody.Rotation, new Vector2(enemyTexture.Width / 2, enemyTexture.Height / 2), scale,
                             SpriteEffects.None, .9f);
                 else
-                    spriteBatch.Draw(enemyTexture, enemyBody.Position, null, Color.Red, enemyBody.Rotation, new Vector2((float) (enemyTexture.Width / 2), (float) (enemyTexture.Height / 2)), scale,
+                    spriteBatch.Draw(enemyTexture, enemyBody.Position, null, Color.Red, enemyBody.Rotation, new Vector2(enemyTexture.Width / 2, enemyTexture.Height / 2), scale,
                             SpriteEffects.None, .9f);
 
                 if(hasGun)

@@ -60,12 +60,10 @@ namespace Badass
         {
             this.Game.GraphicsDevice.SetRenderTarget(null);
             this.Game.GraphicsDevice.Clear(Color.Black);
-            
-            Texture2D test = target;
 
             spriteBatch.Begin();
 
-            spriteBatch.Draw(test, SaveHandler.saveData.titleSafeVector2, null, Color.White, 0f, Vector2.Zero, SaveHandler.saveData.titleSafeRatio, SpriteEffects.None, 0f);
+            spriteBatch.Draw(target, SaveHandler.saveData.titleSafeVector2, null, Color.White, 0f, Vector2.Zero, SaveHandler.saveData.titleSafeRatio, SpriteEffects.None, 0f);
 
             spriteBatch.End();
 

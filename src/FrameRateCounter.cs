@@ -25,15 +25,13 @@ namespace Badass
 
         protected override void LoadContent()
         {
-            {
-                spriteBatch = new SpriteBatch(GraphicsDevice);
-                spriteFont = Game.Content.Load<SpriteFont>("Fonts/NormalFont");
-            }
+            spriteBatch = new SpriteBatch(GraphicsDevice);
+            spriteFont = Game.Content.Load<SpriteFont>("Fonts/NormalFont");
         }
 
         protected override void UnloadContent()
         {
-                content.Unload();
+            content.Unload();
         }
 
         public override void Update(GameTime gameTime)

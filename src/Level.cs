@@ -676,7 +676,7 @@ namespace Badass
             collision.Update(gameTime);
 
             //Physics
-            sim.Update((float)gameTime.ElapsedGameTime.Milliseconds * .001f);
+            sim.Update(gameTime.ElapsedGameTime.Milliseconds * .001f);
         }
         //Draw level
         public void Draw(SpriteBatch spriteBatch)

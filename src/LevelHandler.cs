@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
-using Badass;
 
 namespace Badass
 {
@@ -30,9 +29,6 @@ namespace Badass
         //textures
         RenderTarget2D gameArea;
         RenderTarget2D wholeArea;
-
-        Texture2D gameAreaTexture;
-        Texture2D wholeAreaTexture;
 
         public SpriteFont spriteFont;
 
@@ -282,14 +278,11 @@ namespace Badass
 
             GraphicsDevice.SetRenderTarget(wholeArea);
 
-            gameAreaTexture = gameArea;
-
-
             GraphicsDevice.Clear(Color.Black);
 
             spriteBatch.Begin();
 
-            spriteBatch.Draw(gameAreaTexture, new Rectangle(0, 0, 1280, 640), tintScreen ? Color.Red : tintColor);
+            spriteBatch.Draw(gameArea, new Rectangle(0, 0, 1280, 640), tintScreen ? Color.Red : tintColor);
             if (!demoMode && !((Badass)Game).menuHandler.changingDisplay)
             {
                 spriteBatch.DrawString(spriteFont, "Health:", new Vector2(0, gameHeight + 30), Color.White);
@@ -310,14 +303,12 @@ namespace Badass
 
             GraphicsDevice.Clear(Color.Black);
 
-            wholeAreaTexture = wholeArea;
-
             spriteBatch.Begin();
             if (((Badass)Game).menuHandler.Enabled && !((Badass)Game).menuHandler.changingDisplay)
-                spriteBatch.Draw(wholeAreaTexture, new Vector2(screenWidth - screenWidth * .8f, screenHeight - screenHeight * .8f), null, Color.White, 0, Vector2.Zero, .8f, SpriteEffects.None, 1f);
+                spriteBatch.Draw(wholeArea, new Vector2(screenWidth - screenWidth * .8f, screenHeight - screenHeight * .8f), null, Color.White, 0, Vector2.Zero, .8f, SpriteEffects.None, 1f);
             else
             {
-                spriteBatch.Draw(wholeAreaTexture, new Vector2(0, 0), null, Color.White, 0, Vector2.Zero, 1f, SpriteEffects.None, 0);
+                spriteBatch.Draw(wholeArea, new Vector2(0, 0), null, Color.White, 0, Vector2.Zero, 1f, SpriteEffects.None, 0);
                 if (((Badass)Game).menuHandler.changingDisplay)
                 {
                     //sides
@@ -350,7 +341,7 @@ namespace Badass
                 if (levelCount <= 55 && levelCount >= 50)      //bonus stuff
                 {
                     
-                    if ((int)SaveHandler.saveData.bonusLevelCompletedOn[levelCount - 50] > (int)Settings.currentDifficulty ||
+                    if (SaveHandler.saveData.bonusLevelCompletedOn[levelCount - 50] > Settings.currentDifficulty ||
                           SaveHandler.saveData.bonusLevelCompletedOn[levelCount - 50] == Difficulty.Incomplete)
                     {
                         SaveHandler.saveData.bonusLevelCompletedOn[levelCount - 50] = Settings.currentDifficulty;
@@ -368,7 +359,7 @@ namespace Badass
                     if (levelCount + 1 > SaveHandler.saveData.mapsUnlocked)
                         SaveHandler.saveData.mapsUnlocked = levelCount + 1;
 
-                    if ((int)SaveHandler.saveData.levelCompletedOn[levelCount] > (int)Settings.currentDifficulty ||
+                    if (SaveHandler.saveData.levelCompletedOn[levelCount] > Settings.currentDifficulty ||
                         SaveHandler.saveData.levelCompletedOn[levelCount] == Difficulty.Incomplete)
                         SaveHandler.saveData.levelCompletedOn[levelCount] = Settings.currentDifficulty;
 

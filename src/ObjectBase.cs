@@ -55,12 +55,12 @@ namespace Badass
 
         public virtual void StartObject()
         {
-            objectBody = BodyFactory.Instance.CreateRectangleBody(currentLevel.sim, (float)width, (float)height, 1f);
+            objectBody = BodyFactory.Instance.CreateRectangleBody(currentLevel.sim, width, height, 1f);
             objectBody.Position = position;
 
             objectBody.IsStatic = true;
 
-            objectGeom = GeomFactory.Instance.CreateRectangleGeom(currentLevel.sim, objectBody, (float)width, (float)height);
+            objectGeom = GeomFactory.Instance.CreateRectangleGeom(currentLevel.sim, objectBody, width, height);
             
 
             active = true;

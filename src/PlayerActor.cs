@@ -597,7 +597,7 @@ namespace Badass
                 angle = (float)Math.Atan2(stick.Y, stick.X);
             }
 
-            return (float)-angle;
+            return -angle;
         }
 
         /// <summary>

@@ -45,8 +45,7 @@ namespace Badass
             tileBody.IgnoreGravity = true;
             tileBody.Mass = 10000000;
 
-            FixedRevoluteJoint temp = JointFactory.Instance.CreateFixedRevoluteJoint(tileBody, tileBody.Position);
-            currentLevel.sim.Add(temp);
+            currentLevel.sim.Add(JointFactory.Instance.CreateFixedRevoluteJoint(tileBody, tileBody.Position));
 
             
             spike1 = new Spikes(new Vector2(position.X-texture.Width/2+16, position.Y-texture.Height+6), currentLevel);
@@ -54,8 +53,7 @@ namespace Badass
             spike1.objectBody.IgnoreGravity = true;
             currentLevel.objectList.Add(spike1);
 
-            RevoluteJoint temp2 = JointFactory.Instance.CreateRevoluteJoint(tileBody, spike1.objectBody, tileBody.Position);
-            currentLevel.sim.Add(temp2);
+            currentLevel.sim.Add(JointFactory.Instance.CreateRevoluteJoint(tileBody, spike1.objectBody, tileBody.Position));
 
             onSpinLocal = onSpin;
             onSpin = !onSpin;
