@@ -197,12 +197,12 @@ namespace Badass {
             }
 
             if(!enemyStarted) {
-                if(enemyLastPosition.X >= Math.Abs(currentLevel.cameraX) && enemyLastPosition.X <= Math.Abs(currentLevel.cameraX) + 480 + 32)
+                if(enemyLastPosition.X >= Math.Abs(currentLevel.cameraX) && enemyLastPosition.X <= Math.Abs(currentLevel.cameraX) + Level.cameraWidth + 32)
                     StartEnemy();
             } else {
                 if(!enemyDying) {
                     additionToUpdateLoop(gameTime);
-                    if(enemyBody.Position.X < Math.Abs(currentLevel.cameraX) + 480 + 16)
+                    if(enemyBody.Position.X < Math.Abs(currentLevel.cameraX) + Level.cameraWidth + 16)
                         if(enemyBody.Position.X > Math.Abs(currentLevel.cameraX) - 8 || invincible)
                             EnemyAction(gameTime);
                         else

@@ -234,7 +234,7 @@ namespace Badass
         void phaseZeroSpawn()
         {
             EnemyActor_BigGun enemy = new EnemyActor_BigGun(currentLevel.contentManager.Load<Texture2D>("Image/player/player"),
-                new Vector2(Math.Abs(currentLevel.cameraX) + 480, 96), currentLevel);
+                new Vector2(Math.Abs(currentLevel.cameraX) + Level.cameraWidth, 96), currentLevel);
             enemy.StartEnemy();
             enemy.enemyGeom.CollisionEnabled = false;
             enemy.currentGun.penetrates = true;
@@ -251,11 +251,11 @@ namespace Badass
         void phaseOneSpawn()
         {
             EnemyActor_BigGun enemy = new EnemyActor_BigGun(currentLevel.contentManager.Load<Texture2D>("Image/player/player"),
-                new Vector2(Math.Abs(currentLevel.cameraX) + 480, 0), currentLevel);
+                new Vector2(Math.Abs(currentLevel.cameraX) + Level.cameraWidth, 0), currentLevel);
             phaseOneHelper(enemy);
 
             EnemyActor_BigGun enemy2 = new EnemyActor_BigGun(currentLevel.contentManager.Load<Texture2D>("Image/player/player"),
-               new Vector2(Math.Abs(currentLevel.cameraX) + 480, 192), currentLevel);
+               new Vector2(Math.Abs(currentLevel.cameraX) + Level.cameraWidth, 192), currentLevel);
             phaseOneHelper(enemy2);
 
             pOneSpawned = true;
@@ -359,7 +359,7 @@ namespace Badass
         //Move towards center
         void moveToCenter()
         {
-            Vector2 centerLocation = new Vector2((Math.Abs(currentLevel.cameraX) + 240), 120);
+            Vector2 centerLocation = new Vector2((Math.Abs(currentLevel.cameraX) + Level.cameraWidth / 2), Level.cameraHeight / 2);
             Vector2 enemyLocation = enemyBody.Position;
             Vector2 subtracted = new Vector2(enemyLocation.X - centerLocation.X, enemyLocation.Y - centerLocation.Y);
             subtracted.Normalize();

@@ -115,7 +115,7 @@ namespace Badass
                         direction = 1;
                     }
 
-                    if (enemyBody.Position.X >= (Math.Abs(currentLevel.cameraX)) + (480 - (32 + 10)))
+                    if (enemyBody.Position.X >= (Math.Abs(currentLevel.cameraX)) + (Level.cameraWidth - (32 + 10)))
                     {
                         direction = -1;
                     }
@@ -176,7 +176,7 @@ namespace Badass
                     guard3.objectBody.AngularVelocity = enemyBody.AngularVelocity;
                     guard4.objectBody.AngularVelocity = enemyBody.AngularVelocity;
 
-                    if (enemyBody.Position.Y >= 240)
+                    if (enemyBody.Position.Y >= Level.cameraHeight)
                     {
                         direction = -1;
 

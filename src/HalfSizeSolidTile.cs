@@ -22,10 +22,10 @@ namespace Badass
 
         public override void StartUpTile()
         {
-            tileBody = BodyFactory.Instance.CreateRectangleBody(currentLevel.sim, 32, 12, 10.0f);
+            tileBody = BodyFactory.Instance.CreateRectangleBody(currentLevel.sim, width, height / 2, 10.0f);
             tileBody.Position = new Vector2(position.X, position.Y + 8);
             tileBody.IsStatic = true;
-            tileGeom = GeomFactory.Instance.CreateRectangleGeom(currentLevel.sim, tileBody, 32, 12);
+            tileGeom = GeomFactory.Instance.CreateRectangleGeom(currentLevel.sim, tileBody, width, height / 2);
             tileGeom.FrictionCoefficient = 0.3f;
 
             tileGeom.CollisionCategories = CollisionCategory.Cat4;

@@ -29,8 +29,8 @@ namespace Badass
 
         public override void ExtraCollision()
         {
-            tileCollision = new CustomCollisionData(new FloatRectangle(tileBody.Position.X - 16,
-                                                                    tileBody.Position.Y - 12, 32, 24));
+            tileCollision = new CustomCollisionData(new FloatRectangle(tileBody.Position.X - width / 2,
+                                                                    tileBody.Position.Y - height / 2, width, height));
 
             tileCollision.AddBody(tileBody);
 

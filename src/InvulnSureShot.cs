@@ -63,7 +63,7 @@ namespace Badass
                 }
             }
             else if (!reverse)
-                enemyBody.Position = new Vector2(Math.Abs(currentLevel.cameraX) + 480f, currentLevel.player.actorBody.Position.Y);
+                enemyBody.Position = new Vector2(Math.Abs(currentLevel.cameraX) + Level.cameraWidth, currentLevel.player.actorBody.Position.Y);
             else enemyBody.Position = new Vector2(Math.Abs(currentLevel.cameraX), currentLevel.player.actorBody.Position.Y);
 
             base.additionToUpdateLoop(gameTime);
@@ -78,8 +78,8 @@ namespace Badass
 
         private bool OnCollision(Geom geom1, Geom geom2, ContactList contactList)
         {
-            if ((int)geom2.CollisionCategories == 128 ||
-                (int)geom2.CollisionCategories == 256)
+            if (geom2.CollisionCategories == CollisionCategory.Cat8 ||
+                geom2.CollisionCategories == CollisionCategory.Cat9)
             {
                 enemyDying = true;
             }

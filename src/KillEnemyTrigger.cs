@@ -25,7 +25,7 @@ namespace Badass
 
         private bool OnCollision(Geom geom1, Geom geom2, ContactList contactList)
         {
-            if ((int)geom2.CollisionCategories == 1024)
+            if (geom2.CollisionCategories == CollisionCategory.Cat11)
             {
                 return true;
             }

@@ -143,189 +143,189 @@ namespace Badass
                         case 0: break;
                         case 1:
                             tileGrid[x, y] = new SolidTile(contentManager.Load<Texture2D>("Image/tiles/generic/tiles"),
-                                new Vector2(x*32, y*24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 2:
                             tileGrid[x, y] = new PlatformTile(contentManager.Load<Texture2D>("Image/tiles/generic/passtile"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 3:
                             tileGrid[x,y] = new NegativeTile(contentManager.Load<Texture2D>("Image/tiles/generic/negativetile"),
-                                new Vector2(x*32, y*24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 4:
                             tileGrid[x, y] = new BounceTile(contentManager.Load<Texture2D>("Image/tiles/generic/bouncetile"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this, false);
                             break;
                         case 5:
                             tileGrid[x, y] = new FallingTile(contentManager.Load<Texture2D>("Image/tiles/generic/fallingtile"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 6:
                             tileGrid[x, y] = new SpikeTile(contentManager.Load<Texture2D>("Image/tiles/world2/ground1"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 7:
                             tileGrid[x, y] = new IceTile(contentManager.Load<Texture2D>("Image/tiles/generic/icetile"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 8:
                             tileGrid[x, y] = new InvisiTile(contentManager.Load<Texture2D>("Image/tiles/generic/invistiles"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 9:
                             tileGrid[x, y] = new MovingPlatform(contentManager.Load<Texture2D>("Image/tiles/generic/movingtile"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this, false);
                             break;
 
                         case 11:
                             tileGrid[x, y] = new MovingPlatform(contentManager.Load<Texture2D>("Image/tiles/generic/movingtile"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this, true);
                             break;
                         case 105:
                             tileGrid[x, y] = new Press(contentManager.Load<Texture2D>("Image/tiles/world4/negativeTile"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 10:
                             tileGrid[x, y] = new BounceTile(contentManager.Load<Texture2D>("Image/tiles/generic/superbouncetile"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this, true);
                             break;
                         case 103:
                             tileGrid[x, y] = new PlatformBoard(contentManager.Load<Texture2D>("Image/tiles/generic/platformboardtile"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 5001:
                             tileGrid[x, y] = new NegativeTile(contentManager.Load<Texture2D>("Image/tiles/world1/world1_lava"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 5002:
                             tileGrid[x, y] = new SolidTile(contentManager.Load<Texture2D>("Image/tiles/world1/world1_rocks"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 5003:
                             tileGrid[x, y] = new SolidTile(contentManager.Load<Texture2D>("Image/tiles/world1/world1_granite"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 5004:
                             tileGrid[x, y] = new NegativeTile(contentManager.Load<Texture2D>("Image/tiles/world1/world1_lavarocks"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 5500:
                             tileGrid[x, y] = new SolidTile(contentManager.Load<Texture2D>("Image/tiles/world2/ground1"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 5501:
                             tileGrid[x, y] = new NegativeTile(contentManager.Load<Texture2D>("Image/tiles/world2/water1"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 5502:
                             tileGrid[x, y] = new NegativeTile(contentManager.Load<Texture2D>("Image/tiles/world2/water2"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 6000:
                             tileGrid[x, y] = new SolidTile(contentManager.Load<Texture2D>("Image/tiles/world3/ground1"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 6001:
                             tileGrid[x, y] = new SolidTile(contentManager.Load<Texture2D>("Image/tiles/world3/ground2"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 6002:
                             tileGrid[x, y] = new NegativeTile(contentManager.Load<Texture2D>("Image/tiles/world3/negativetile"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 6500:
                             tileGrid[x, y] = new SolidTile(contentManager.Load<Texture2D>("Image/tiles/world4/ground1"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 6501:
                             tileGrid[x, y] = new SolidTile(contentManager.Load<Texture2D>("Image/tiles/world4/ground2"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 6502:
                             tileGrid[x, y] = new NegativeTile(contentManager.Load<Texture2D>("Image/tiles/world4/negativetile"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 6600:
                             tileGrid[x, y] = new SolidTile(contentManager.Load<Texture2D>("Image/tiles/world5/ground1"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 6601:
                             tileGrid[x, y] = new SolidTile(contentManager.Load<Texture2D>("Image/tiles/world5/ground2"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 6602:
                             tileGrid[x, y] = new NegativeTile(contentManager.Load<Texture2D>("Image/tiles/world5/negativetile"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this);
                             break;
                         case 999:
                             if(checkpointLocation == Vector2.Zero)
-                            checkpointLocation = new Vector2(x * 32, y * 24);
+                            checkpointLocation = new Vector2(x * Tile.width, y * Tile.height);
                             break;
                         case 998:
-                            objectList.Add(new CheckpointObject(new Vector2(x * 32, y * 24),
+                            objectList.Add(new CheckpointObject(new Vector2(x * Tile.width, y * Tile.height),
                                 this));
                             break;
                         case 997:
-                            objectList.Add(new EndPointObject(new Vector2(x * 32, y * 24),
+                            objectList.Add(new EndPointObject(new Vector2(x * Tile.width, y * Tile.height),
                                 this));
                             break;
                         case 996:
-                            objectList.Add(new KillEnemyTrigger(new Vector2(x * 32, y * 24),
+                            objectList.Add(new KillEnemyTrigger(new Vector2(x * Tile.width, y * Tile.height),
                                 this));
                             break;
                         case 995:
-                            objectList.Add(new GravityOffTrigger(new Vector2(x * 32, y * 24),
+                            objectList.Add(new GravityOffTrigger(new Vector2(x * Tile.width, y * Tile.height),
                                 this, true));
                             break;
                         case 994:
-                            objectList.Add(new GravityOffTrigger(new Vector2(x * 32, y * 24),
+                            objectList.Add(new GravityOffTrigger(new Vector2(x * Tile.width, y * Tile.height),
                                 this, false));
                             break;
                         case 100:
                             objectList.Add(new Ladder(contentManager.Load<Texture2D>("Image/objects/ladder"),
-                                new Vector2(x*32, y*24),this));
+                                new Vector2(x * Tile.width, y * Tile.height),this));
                             break;
                         case 101:
                             objectList.Add(new Hangrail(contentManager.Load<Texture2D>("Image/objects/hangrail"),
-                                new Vector2(x * 32, y * 24), this));
+                                new Vector2(x * Tile.width, y * Tile.height), this));
                             break;
                         case 102:
                             objectList.Add(new FallingRocks(contentManager.Load<Texture2D>("Image/objects/fallingspike"),
-                                new Vector2(x * 32, (y * 24)+4), this));
+                                new Vector2(x * Tile.width, (y * Tile.height)+4), this));
                             break;
                         case 104:
                             objectList.Add(new GlidingHangrail(contentManager.Load<Texture2D>("Image/objects/hangglider"),
-                                new Vector2(x * 32, y * 24), this));
+                                new Vector2(x * Tile.width, y * Tile.height), this));
                             break;
                     }
 
@@ -333,61 +333,61 @@ namespace Badass
                     //Generic enemy grunts
                     if (layer[x, y] >= 90 && layer[x, y] < 100)
                         enemyList.Add(new EnemyActor_Grunt(contentManager.Load<Texture2D>("Image/player/player"),
-                                new Vector2(x * 32, y * 24),
+                                new Vector2(x * Tile.width, y * Tile.height),
                                 this, (int)enemyDataOneHash[layer[x, y]]));
                         
                     //Set generic enemies///
                     //Runner
                     if (layer[x, y] == 89)
                         enemyList.Add(new EnemyActor_Runner(contentManager.Load<Texture2D>("Image/player/player"),
-                                new Vector2(x * 32, (y * 24) - 2),
+                                new Vector2(x * Tile.width, (y * Tile.height) - 2),
                                 this));
                     //Sure shot
                     if (layer[x, y] == 88)
                         enemyList.Add(new EnemyActor_SureShot(contentManager.Load<Texture2D>("Image/player/player"),
-                                new Vector2(x * 32, (y * 24) - 2),
+                                new Vector2(x * Tile.width, (y * Tile.height) - 2),
                                 this));
                     //Sure shot with gravity off after blinking
                     if (layer[x, y] == 87)
                         enemyList.Add(new EnemyActor_AirborneSureShot(contentManager.Load<Texture2D>("Image/player/player"),
-                                new Vector2(x * 32, (y * 24) - 2),
+                                new Vector2(x * Tile.width, (y * Tile.height) - 2),
                                 this));
                     //Gun enemy
                     if (layer[x, y] == 86)
                         enemyList.Add(new EnemyActor_BigGun(contentManager.Load<Texture2D>("Image/player/player"),
-                                new Vector2(x * 32, (y * 24) - 2),
+                                new Vector2(x * Tile.width, (y * Tile.height) - 2),
                                 this));
                     //Three shot enemy
                     if (layer[x, y] == 85)
                         enemyList.Add(new EnemyActor_ThreeShot(contentManager.Load<Texture2D>("Image/player/player"),
-                                new Vector2(x * 32, (y * 24) - 2),
+                                new Vector2(x * Tile.width, (y * Tile.height) - 2),
                                 this));
                     //Sureshot, stationary- cannon
                     if (layer[x, y] == 84)
                         enemyList.Add(new EnemyActor_SureShot(contentManager.Load<Texture2D>("Image/player/player"),
-                                new Vector2(x * 32, (y * 24) - 2),
+                                new Vector2(x * Tile.width, (y * Tile.height) - 2),
                                 this, true));
                     //Guard sure shot
                     if (layer[x, y] == 82)
                         enemyList.Add(new EnemyActor_GuardSureShot(contentManager.Load<Texture2D>("Image/player/player"),
-                                new Vector2(x * 32, (y * 24) - 2),
+                                new Vector2(x * Tile.width, (y * Tile.height) - 2),
                                 this));
 
                     ///Invulnerable enemies
                     if (layer[x, y] == 83)
                         enemyList.Add(new InvulnSureShot(contentManager.Load<Texture2D>("Image/player/player"),
-                                new Vector2(x * 32, (y * 24) - 2),
+                                new Vector2(x * Tile.width, (y * Tile.height) - 2),
                                 this, false));
                     if (layer[x, y] == 81)
                         enemyList.Add(new InvulnSureShot(contentManager.Load<Texture2D>("Image/player/player"),
-                                new Vector2(x * 32, (y * 24) - 2),
+                                new Vector2(x * Tile.width, (y * Tile.height) - 2),
                                 this, true));
 
                     //Boss1
                     if (layer[x, y] == 900)
                     {
                         enemyList.Add(new EnemyActor_BossOne(contentManager.Load<Texture2D>("Image/player/player"),
-                                new Vector2(x * 32, (y * 24) - 2),
+                                new Vector2(x * Tile.width, (y * Tile.height) - 2),
                                 this));
                         isBossMap = true;
                     }
@@ -395,7 +395,7 @@ namespace Badass
                     if (layer[x, y] == 901)
                     {
                         enemyList.Add(new EnemyActor_BossTwo(contentManager.Load<Texture2D>("Image/player/player"),
-                                new Vector2(x * 32, (y * 24) - 2),
+                                new Vector2(x * Tile.width, (y * Tile.height) - 2),
                                 this));
                         isBossMap = true;
                     }
@@ -403,7 +403,7 @@ namespace Badass
                     if (layer[x, y] == 902)
                     {
                         enemyList.Add(new EnemyActor_BossThree(contentManager.Load<Texture2D>("Image/player/player"),
-                        new Vector2(x * 32, (y * 24) - 2),
+                        new Vector2(x * Tile.width, (y * Tile.height) - 2),
                         this));
                         isBossMap = true;
                     }
@@ -411,7 +411,7 @@ namespace Badass
                     if (layer[x, y] == 903)
                     {
                         enemyList.Add(new EnemyActor_BossFour(contentManager.Load<Texture2D>("Image/player/player"),
-                        new Vector2(x * 32, (y * 24) - 2),
+                        new Vector2(x * Tile.width, (y * Tile.height) - 2),
                         this));
                         isBossMap = true;
                     }
@@ -419,7 +419,7 @@ namespace Badass
                     if (layer[x, y] == 904)
                     {
                         enemyList.Add(new EnemyActor_BossFive(contentManager.Load<Texture2D>("Image/player/player"),
-                        new Vector2(x * 32, (y * 24) - 2),
+                        new Vector2(x * Tile.width, (y * Tile.height) - 2),
                         this));
                         isBossMap = true;
                     }
@@ -443,7 +443,7 @@ namespace Badass
 
                     //Music Triggers
                     if (layer[x, y] >= 4000 && layer[x, y] < 4030)
-                        objectList.Add(new MusicTriggerObject(new Vector2(x * 32, y * 24), this,
+                        objectList.Add(new MusicTriggerObject(new Vector2(x * Tile.width, y * Tile.height), this,
                             layer[x,y] - 4000));
 
                     //Instant music change triggers
@@ -589,7 +589,7 @@ namespace Badass
             }
 
             //Reload tiles that cameramove behind
-            int xStart = (int)Math.Abs(cameraX) / 32;
+            int xStart = (int)Math.Abs(cameraX) / Tile.width;
             int cameraTiles = 15;
 
             int leftTiles = xStart - 2 < 0 ? 0 : xStart - 2;
@@ -684,7 +684,7 @@ namespace Badass
             background.Draw(spriteBatch);
 
             //draw the camera positions tiles only- save memory by not animating tiles behind the player.
-            int xStart = (int)Math.Abs(cameraX) / 32;
+            int xStart = (int)Math.Abs(cameraX) / Tile.width;
             int cameraTiles = 15;
 
             int end = xStart + cameraTiles + 2 > tileGrid.GetLength(0) ? 

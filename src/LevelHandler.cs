@@ -70,7 +70,7 @@ namespace Badass
             levelCount = 99;
             checkpointLocation = Vector2.Zero;
 
-            gameArea = new RenderTarget2D(game.GraphicsDevice, 480, 240, false, game.GraphicsDevice.DisplayMode.Format, DepthFormat.None);
+            gameArea = new RenderTarget2D(game.GraphicsDevice, Level.cameraWidth, Level.cameraHeight, false, game.GraphicsDevice.DisplayMode.Format, DepthFormat.None);
             wholeArea = new RenderTarget2D(game.GraphicsDevice, screenWidth, screenHeight, false, game.GraphicsDevice.DisplayMode.Format, DepthFormat.None);
         }
 
@@ -282,7 +282,7 @@ namespace Badass
 
             spriteBatch.Begin();
 
-            spriteBatch.Draw(gameArea, new Rectangle(0, 0, 1280, 640), tintScreen ? Color.Red : tintColor);
+            spriteBatch.Draw(gameArea, new Rectangle(0, 0, gameWidth, gameHeight), tintScreen ? Color.Red : tintColor);
             if (!demoMode && !((Badass)Game).menuHandler.changingDisplay)
             {
                 spriteBatch.DrawString(spriteFont, "Health:", new Vector2(0, gameHeight + 30), Color.White);

@@ -107,12 +107,12 @@ namespace Badass
 
             playerState = PlayerState.Falling;
 
-            actorBody = BodyFactory.Instance.CreateRectangleBody(currentLevel.sim, 16f, 32f, 20f);
+            actorBody = BodyFactory.Instance.CreateRectangleBody(currentLevel.sim, playerWidth, playerHeight, 20f);
             playerBody = actorBody;
             playerBody.MomentOfInertia = float.PositiveInfinity;
             playerBody.Position = lastPosition;
             playerBody.LinearDragCoefficient = 0.4f;
-            playerGeom = GeomFactory.Instance.CreateRectangleGeom(currentLevel.sim, playerBody, 16f, 32f);
+            playerGeom = GeomFactory.Instance.CreateRectangleGeom(currentLevel.sim, playerBody, playerWidth, playerHeight);
             playerGeom.RestitutionCoefficient = 0f;
             playerGeom.CollisionCategories = CollisionCategory.Cat1;
             playerGeom.CollidesWith = CollisionCategory.All & ~CollisionCategory.Cat3; //All except category 3
@@ -125,7 +125,7 @@ namespace Badass
             positionOnCamera.X = 0;
             positionOnCamera.Y = lastPosition.Y;
 
-            playerCollision = new CustomCollisionData(new FloatRectangle(playerBody.Position.X - 8, playerBody.Position.Y - 16, 16, 32));
+            playerCollision = new CustomCollisionData(new FloatRectangle(playerBody.Position.X - playerWidth / 2, playerBody.Position.Y - playerHeight / 2, playerWidth, playerHeight));
             playerCollision.AddBody(playerBody);
             Level.collision.AddPlayerCustomCollisionData(playerCollision);
 
@@ -274,7 +274,7 @@ namespace Badass
                 else
                     moveToBoss();
                 
-                playerCollision.hitBox = new FloatRectangle(playerBody.Position.X - 8, playerBody.Position.Y - 16, 16, 32);
+                playerCollision.hitBox = new FloatRectangle(playerBody.Position.X - playerWidth / 2, playerBody.Position.Y - playerHeight / 2, playerWidth, playerHeight);
             }
 
             UpdateCamera(gameTime);
@@ -614,22 +614,22 @@ namespace Badass
             positionOnCamera += moveDistance;
 
             if(positionOnCamera.X > 192 && 
-                Math.Abs(currentLevel.cameraX) + 480 < currentLevel.tileGrid.GetLength(0) * Tile.width - Tile.width)
+                Math.Abs(currentLevel.cameraX) + Level.cameraWidth < currentLevel.tileGrid.GetLength(0) * Tile.width - Tile.width)
             {
                 currentLevel.cameraX -= moveDistance.X;
                 positionOnCamera.X -= moveDistance.X;
             }
 
-            if (playerBody.Position.X >= currentLevel.tileGrid.GetLength(0) * Tile.width - 32 * 15 && currentLevel.isBossMap && !bossBegun)
+            if (playerBody.Position.X >= currentLevel.tileGrid.GetLength(0) * Tile.width - Tile.width * 15 && currentLevel.isBossMap && !bossBegun)
                 loseControl = true;
 
             //Correct the players position so they don't leave the screen
             if (positionOnCamera.X < 0)
                 playerBody.Position = new Vector2(Math.Abs(currentLevel.cameraX), playerBody.Position.Y);
-            if (positionOnCamera.X > 480)
-                playerBody.Position = new Vector2(Math.Abs(currentLevel.cameraX) + 480, playerBody.Position.Y);
+            if (positionOnCamera.X > Level.cameraWidth)
+                playerBody.Position = new Vector2(Math.Abs(currentLevel.cameraX) + Level.cameraWidth, playerBody.Position.Y);
 
-            if(positionOnCamera.Y > 240)
+            if(positionOnCamera.Y > Level.cameraHeight)
                 playerDead = true;
         }
 

@@ -44,7 +44,7 @@ namespace Badass
                 negatives.Add(new NegativeTile(texture,
                                                new Vector2(
                                                     tileBody.Position.X,
-                                                    tileBody.Position.Y - (24 * i)), currentLevel));
+                                                    tileBody.Position.Y - (height * i)), currentLevel));
             }
             foreach (NegativeTile n in negatives)
             {
@@ -62,7 +62,7 @@ namespace Badass
             if (geom2.CollisionCategories == CollisionCategory.Cat4 || geom2.CollisionCategories == CollisionCategory.Cat6 ||
                 geom2.CollisionCategories == CollisionCategory.Cat1)
             {
-                if (tileBody.Position.X >= Math.Abs(currentLevel.cameraX) && tileBody.Position.X <= Math.Abs(currentLevel.cameraX) + 480f)
+                if (tileBody.Position.X >= Math.Abs(currentLevel.cameraX) && tileBody.Position.X <= Math.Abs(currentLevel.cameraX) + Level.cameraWidth)
                     AudioHandler.playSoundEffect("pressHit");
                 direction = -1;
             }
@@ -74,13 +74,13 @@ namespace Badass
         {
             if (active)
             {
-                if (tileBody.Position.X <= Math.Abs(currentLevel.cameraX) + 480f)
+                if (tileBody.Position.X <= Math.Abs(currentLevel.cameraX) + Level.cameraWidth)
                 {
-                    if (tileBody.Position.Y + 24 <= 0)
+                    if (tileBody.Position.Y + height <= 0)
                     {
                         direction = 1;
                     }
-                    if (tileBody.Position.Y >= 240f)
+                    if (tileBody.Position.Y >= Level.cameraHeight)
                     {
                         direction = -1;
                         AudioHandler.playSoundEffect("pressHit");
