@@ -75,6 +75,7 @@ namespace Badass
                 {
                     soundEffects[i].Dispose();
                     soundEffects.RemoveAt(i);
+                    i--;
                 }
             }
 
@@ -91,6 +92,7 @@ namespace Badass
         public static void playImmediately(int song)
         {
             stopImmediately();
+            music.Dispose();
             music = soundBank.GetCue("track" + song);
             currentTrack = "track" + song;
 

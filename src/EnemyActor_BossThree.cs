@@ -284,12 +284,15 @@ namespace Badass
             base.additionToUpdateLoop(gameTime);
             foreach (ObjectBase item in spawnedObjects)
                 item.Update(gameTime);
-            foreach (FallingRocks item in spawnedObjects)
+            for (int i = 0; i < spawnedObjects.Count; i++)
             {
+                FallingRocks item = spawnedObjects[i];
                 if (item.objectBody.Position.Y >= LevelHandler.screenHeight || item.objectBody.Position.Y <= -LevelHandler.tileSize*1.5f)
                 {
                     item.objectBody.Dispose();
                     item.objectGeom.Dispose();
+                    spawnedObjects.RemoveAt(i);
+                    i--;
                 }
             }
             if (sureShotMinion != null)

@@ -447,7 +447,7 @@ namespace Badass
                             layer[x,y] - 4000));
 
                     //Instant music change triggers
-                    if (layer[x, y] >= 7000 && layer[x, y] <= 7005)
+                    if (layer[x, y] >= 7000 && layer[x, y] < 7005)
                         AudioHandler.playImmediately(layer[x, y] - 7000);
 
                     //Boss Music Triggers.
@@ -574,6 +574,7 @@ namespace Badass
                     bulletList[i].bulletBody.Dispose();
                     bulletList[i].bulletGeom.Dispose();
                     bulletList.RemoveAt(i);
+                    i--;
                 }
             }
 
@@ -585,6 +586,7 @@ namespace Badass
                     enemyList[i].enemyGeom.Dispose();
                     enemyList[i].enemyBody.Dispose();
                     enemyList.RemoveAt(i);
+                    i--;
                 }
             }
 
@@ -640,6 +642,7 @@ namespace Badass
                         bulletList[i].bulletBody.Dispose();
                         bulletList[i].bulletGeom.Dispose();
                         bulletList.RemoveAt(i);
+                        i--;
                     }
                 }
                 tidyUpTimer = 0;

@@ -333,7 +333,8 @@ namespace Badass
 
         private void MedalStuff(GameTime gameTime, bool checkLevelComplete)
         {
-            SaveHandler.saveData.timePlayed += gameTime.ElapsedGameTime.TotalMinutes;
+            if (!checkLevelComplete)
+                SaveHandler.saveData.timePlayed += gameTime.ElapsedGameTime.TotalMinutes;
 
             if (currentLevel.levelComplete && checkLevelComplete)
             {

@@ -396,15 +396,16 @@ namespace Badass
 
         void KnockBack(GameTime gameTime)
         {
+            double lastTimer = knockBackTimer;
             knockBackTimer += gameTime.ElapsedGameTime.TotalMilliseconds;
 
-            if (knockBackTimer >= 100)
+            if (lastTimer < 100 && knockBackTimer >= 100)
                 knockBackJitter = -knockBackJitter;
-            if (knockBackTimer >= 200)
+            if (lastTimer < 200 && knockBackTimer >= 200)
                 knockBackJitter = -knockBackJitter;
-            if (knockBackTimer >= 300)
+            if (lastTimer < 300 && knockBackTimer >= 300)
                 knockBackJitter = -knockBackJitter;
-            if (knockBackTimer >= 400)
+            if (lastTimer < 400 && knockBackTimer >= 400)
                 knockBackJitter = -knockBackJitter;
 
             if (knockBackTimer >= 500)

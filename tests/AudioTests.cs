@@ -65,6 +65,12 @@ namespace Badass.Tests
             playing = effects.Count;
             AudioHandler.playSoundEffect("jump");
             Assert.Equal(playing + 1, effects.Count);
+
+            // Effects that end in the same tick are all let go in it
+            AudioHandler.playSoundEffect("jump");
+            effects.ForEach(effect => effect.Stop(AudioStopOptions.Immediate));
+            game.Step();
+            Assert.Empty(effects);
             game.Press(Buttons.B);
         }
 

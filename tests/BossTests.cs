@@ -35,6 +35,21 @@ namespace Badass.Tests
         }
 
         [Fact]
+        public void BossThreesRocksLeaveItsListOnceTheyFallOffTheScreen()
+        {
+            game.Play(6, Difficulty.Easy);
+            game.Player.godMode = true;
+            game.StartBossFight();
+            EnemyActor_BossThree boss = game.Level.enemyList.OfType<EnemyActor_BossThree>().Single();
+            List<FallingRocks> rocks = (List<FallingRocks>)GameFixture.Get(boss, "spawnedObjects");
+            HashSet<FallingRocks> spawned = new HashSet<FallingRocks>();
+            for (int i = 0; i < 600; i++, game.Step())
+                spawned.UnionWith(rocks);
+            Assert.True(spawned.Count > rocks.Count);
+            Assert.All(rocks, rock => Assert.True(rock.objectBody.Position.Y < LevelHandler.screenHeight));
+        }
+
+        [Fact]
         public void BossFourCountsEachTriggerOnceUntilRearmedAndThreeHitsMoveItOn()
         {
             game.Play(8, Difficulty.Easy);

@@ -35,7 +35,11 @@ namespace Badass.Tests
             Vector2 end = game.Level.objectList.OfType<EndPointObject>().Single().position;
             game.Warp(end.X - 40, 150);
             game.Pad.Set(Buttons.DPadRight, true);
-            Assert.True(game.StepUntil(() => game.Game.levelHandler.levelCount == 2, 200));
+            Assert.True(game.StepUntil(() => game.Level.levelComplete, 200));
+            double played = SaveHandler.saveData.timePlayed;
+            game.Step();
+            Assert.Equal(2, game.Game.levelHandler.levelCount);
+            Assert.Equal(played + game.Game.TargetElapsedTime.TotalMinutes, SaveHandler.saveData.timePlayed, 9);
             game.Pad.Set(Buttons.DPadRight, false);
             game.Step(5);
             Assert.Equal("map02", GameFixture.Get(game.Game.levelHandler, "currentLevelName"));

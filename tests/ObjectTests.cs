@@ -64,9 +64,16 @@ namespace Badass.Tests
         public void AMusicTriggerPlaysItsTrackWhenThePlayerReachesIt()
         {
             game.Play(9, Difficulty.Easy);
-            Assert.Equal("track0", ((Cue)GameFixture.Get(typeof(AudioHandler), "music")).Name);
+            Cue track0 = (Cue)GameFixture.Get(typeof(AudioHandler), "music");
+            Assert.Equal("track0", track0.Name);
             game.Hold(Buttons.DPadRight, 60);
             Assert.Equal("track10", ((Cue)GameFixture.Get(typeof(AudioHandler), "music")).Name);
+            Assert.True(track0.IsDisposed);
+
+            // Level two's boss track waits for its boss
+            game.Play(2, Difficulty.Easy);
+            Assert.Equal("track1", ((Cue)GameFixture.Get(typeof(AudioHandler), "music")).Name);
+            Assert.Equal(5, game.Level.bossMusicTrack);
         }
     }
 }
